@@ -60,7 +60,7 @@ namespace ISExpDotNetCreateSetupAddIn
             }
             catch (Exception ex)
             {
-                Trace.Assert(true, ex.ToString());
+                Trace.Assert(false, ex.ToString());
             }
         }
         #endregion
@@ -116,6 +116,7 @@ namespace ISExpDotNetCreateSetupAddIn
                 m_solnEvents.AfterClosing -= m_AfterClosingEventHandler;
                 m_solnEvents.Opened -= m_OpenedEventHandler;
                 m_commandBarControl.Enabled = false;
+                m_commandBarEvents.Click -= m_ClickEventHandler;
             }
             catch (Exception)  //If does not exist no need to throw error.
             {

@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Resources;
 using EnvDTE;
@@ -70,6 +71,18 @@ public class ConnectTests
             "Product=Shop",
             "PrimaryOutput=Web|" + Path.Combine(dir, "Web", "Web.csproj"),
             "PrimaryOutput=Data|" + Path.Combine(dir, "lib", "Data", "Data.csproj") }, File.ReadAllLines(SetupFile));
+
+        // A setup that cannot be written is reported, not lost.
+        File.Delete(SetupFile);
+        Directory.CreateDirectory(SetupFile);
+        TraceListener[] listeners = new TraceListener[Trace.Listeners.Count];
+        Trace.Listeners.CopyTo(listeners, 0);
+        StringWriter report = new StringWriter();
+        Trace.Listeners.Clear();
+        Trace.Listeners.Add(new TextWriterTraceListener(report));
+        try { m_host.Click(Item); }
+        finally { Trace.Listeners.Clear(); Trace.Listeners.AddRange(listeners); }
+        Assert.Contains("UnauthorizedAccessException", report.ToString());
     }
 
     [Fact]
