@@ -54,9 +54,7 @@ namespace ISExpDotNetCreateSetupAddIn
                 {
                     m_ISIDE = new IsExpDotNetLibrary.CISIDE();
                 }
-                // The automation object is passed as a plain object.
-                object applicationObject = m_applicationObject;
-                m_ISIDE.CreateSetup(applicationObject);
+                m_ISIDE.CreateSetup(m_applicationObject);
             }
             catch (Exception ex)
             {
