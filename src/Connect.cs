@@ -11,7 +11,7 @@ using System.ComponentModel.Design;
 namespace ISExpDotNetCreateSetupAddIn
 {
     #region Guid and ProgId Attributes
-    ///<summary>Type containing the implementation of the <c>IDTExtensibility2interface</c> and the
+    ///<summary>Type containing the implementation of the <c>IDTExtensibility2</c> interface and the
     ///<c>IDTCommandTarget</c> interface.</summary>
     [GuidAttribute("3CA224EA-EB27-4cf1-AF4E-ECF6AE927DC4"), ProgId("ISExpDotNetCreateSetupAddIn.Connect")]
     #endregion
